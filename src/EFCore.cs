@@ -63,13 +63,18 @@ namespace EFS
         private readonly Dictionary<string, int> _bestStarByFaction = new Dictionary<string, int>();
         /// <summary>
         /// The stats file sits in the scripts folder; if the base directory already ends with
-        /// "scripts", it is used as is.
+        /// "scripts", it is used as is. The config and settings files sit beside it.
         /// </summary>
-        private readonly string _statsPath = Path.Combine(
-            AppDomain.CurrentDomain.BaseDirectory.EndsWith("scripts", StringComparison.OrdinalIgnoreCase)
-                ? AppDomain.CurrentDomain.BaseDirectory
-                : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scripts"),
-            "EF_FWS_Stats.txt");
+        internal static string ScriptsFolder
+        {
+            get
+            {
+                return AppDomain.CurrentDomain.BaseDirectory.EndsWith("scripts", StringComparison.OrdinalIgnoreCase)
+                    ? AppDomain.CurrentDomain.BaseDirectory
+                    : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scripts");
+            }
+        }
+        private readonly string _statsPath = Path.Combine(ScriptsFolder, "EF_FWS_Stats.txt");
 
         //  -  SEARCH / DETECTION SETTINGS  -
         public float DetectSightRange = 110f;
@@ -199,6 +204,15 @@ namespace EFS
 
         private List<PendingCrew> _pendingCrews = new List<PendingCrew>();
         public int Alliance { get; private set; }
+        /// <summary>
+        /// Alliance values for the two gang-war camps: the player sides with faction A (USvsB) or
+        /// with faction B (BvsUS); 0 is no camp.
+        /// </summary>
+        public static class EFAlliance
+        {
+            public const int USvsB = 1;
+            public const int BvsUS = 2;
+        }
         /// <summary>
         /// Radians; faction A spawns around this angle, faction B opposite.
         /// </summary>
