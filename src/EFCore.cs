@@ -2633,7 +2633,7 @@ namespace EFS
 
         private static float HeadingFromVector2D(Vector3 v)
         {
-            return NormalizeHeading((float)(Math.Atan2(v.Y, v.X) * 180.0 / Math.PI));
+            return NormalizeHeading((float)(Math.Atan2(-v.X, v.Y) * 180.0 / Math.PI));
         }
 
         private static float NormalizeHeading(float h)
