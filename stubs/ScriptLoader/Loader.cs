@@ -19,7 +19,7 @@ namespace ScriptLoader
         public const int FrameMs = 20;
         // Game time after the game has loaded.
         public const int StartTime = 30000;
-        private static readonly List<Script> Scripts = new List<Script>();
+        public static readonly List<Script> Scripts = new List<Script>();
         private static readonly StringBuilder Errors = new StringBuilder();
 
         public static void Main()
