@@ -92,7 +92,7 @@ namespace EFS.Tests
             Run("die", "wait 20");
             Assert.False(Core.Enabled);
             Assert.Contains("END OF WANTED", Screen());
-            Assert.Empty(Units().Where(u => u.Kind != "player"));
+            Assert.DoesNotContain(Units(), u => u.Kind != "player");
         }
     }
 }
