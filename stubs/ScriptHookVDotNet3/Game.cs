@@ -64,8 +64,8 @@ namespace GTA
 
     public struct RaycastResult
     {
-        public bool DidHit { get; internal set; }
-        public Vector3 HitPosition { get; internal set; }
+        public bool DidHit { get; }
+        public Vector3 HitPosition { get; }
     }
 
     public static class World
