@@ -42,12 +42,18 @@ namespace EFS
         public float HudRightEdge = 0.985f;
         public float HudStarsY = 0.225f;
 
+        /// <summary>
+        /// The file's values as last loaded; FactionTuning takes the per-faction keys from here.
+        /// </summary>
+        internal static Dictionary<string, string> Values = new Dictionary<string, string>();
+
         public static string FilePath { get { return Path.Combine(EFCore.ScriptsFolder, "EF_FWS_Config.ini"); } }
 
         public static EFConfig Load()
         {
             EFConfig c = new EFConfig();
-            Assign(c, ReadKeyValues(FilePath), "");
+            Values = ReadKeyValues(FilePath);
+            Assign(c, Values, "");
             return c;
         }
 
