@@ -385,6 +385,9 @@ namespace EFS
         }
         private void ApplyLanguage()
         {
+            _main.Subtitle = Loc.T("SUB_MAIN");
+            _settings.Subtitle = Loc.T("SUB_OPTIONS");
+            _statsMenu.Subtitle = Loc.T("SUB_STATS");
             _langItem.Title = Loc.T("LANGUAGE");
             _langItem.Description = Loc.T("LANGUAGE_DESC");
             _enableItem.Title = Loc.T("WANTED_ACTIVE");

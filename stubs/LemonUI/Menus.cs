@@ -14,15 +14,15 @@ namespace LemonUI.Menus
     {
         private readonly List<NativeItem> _items = new List<NativeItem>();
         private readonly string _title;
-        private readonly string _subtitle;
         private int _selected;
 
         public NativeMenu(string title, string subtitle)
         {
             _title = title;
-            _subtitle = subtitle;
+            Subtitle = subtitle;
         }
 
+        public string Subtitle { get; set; }
         public bool Visible { get; set; }
 
         public void Add(NativeItem item)
@@ -52,7 +52,7 @@ namespace LemonUI.Menus
         {
             float y = 40f;
             Line(_title, ref y);
-            Line(_subtitle, ref y);
+            Line(Subtitle, ref y);
             for (int i = 0; i < _items.Count; i++) Line((i == _selected ? "> " : "  ") + _items[i].Text, ref y);
             if (_selected < _items.Count && !string.IsNullOrEmpty(_items[_selected].Description)) Line(_items[_selected].Description, ref y);
         }
