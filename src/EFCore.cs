@@ -114,6 +114,10 @@ namespace EFS
         /// </summary>
         private readonly Dictionary<int, int> _pedDeathTime = new Dictionary<int, int>();
         private readonly Dictionary<int, int> _vehDeathTime = new Dictionary<int, int>();
+        /// <summary>
+        /// Game time since a living vehicle has had no living crew.
+        /// </summary>
+        private readonly Dictionary<int, int> _vehEmptySince = new Dictionary<int, int>();
 
         private readonly Dictionary<string, int> _facBestStar =
             new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
@@ -1564,20 +1568,20 @@ namespace EFS
                     if (!driverAlive && v.Position.DistanceTo(playerPos) <= 90f) DeployCrew(v);
                 }
 
-                // For a living vehicle, _vehDeathTime times how long it has had no living crew. It
-                // is cleared again once crew returns or the player claims the vehicle, so empty
+                // For a living vehicle, _vehEmptySince times how long it has had no living crew.
+                // It is cleared again once crew returns or the player claims the vehicle, so empty
                 // units despawn DeathDespawnDelayMs after their last crew member dies.
                 if (crew <= 0)
                 {
                     if (_playerClaimedVehicles.Contains(vh))
                     {
-                        _vehDeathTime.Remove(vh);
+                        _vehEmptySince.Remove(vh);
                     }
-                    else if (!_vehDeathTime.ContainsKey(vh))
+                    else if (!_vehEmptySince.ContainsKey(vh))
                     {
-                        _vehDeathTime[vh] = now;
+                        _vehEmptySince[vh] = now;
                     }
-                    else if (now - _vehDeathTime[vh] >= DeathDespawnDelayMs)
+                    else if (now - _vehEmptySince[vh] >= DeathDespawnDelayMs)
                     {
                         ForgetVehicle(vh);
                         QueueDelete(v);
@@ -1587,7 +1591,7 @@ namespace EFS
                 }
                 else
                 {
-                    _vehDeathTime.Remove(vh);
+                    _vehEmptySince.Remove(vh);
                 }
 
                 if (v.Exists() && v.Position.DistanceTo(playerPos) > VehPurgeDistance)
@@ -1645,6 +1649,7 @@ namespace EFS
         private void ForgetVehicle(int vehHandle)
         {
             _vehDeathTime.Remove(vehHandle);
+            _vehEmptySince.Remove(vehHandle);
             _vehAliveCrewCount.Remove(vehHandle);
             _vehToPeds.Remove(vehHandle);
             _vehToPresetIdx.Remove(vehHandle);
@@ -3085,6 +3090,7 @@ namespace EFS
             _vehs.Clear();
             _pedDeathTime.Clear();
             _vehDeathTime.Clear();
+            _vehEmptySince.Clear();
             _vehToPeds.Clear();
             _pedToVeh.Clear();
             _vehAliveCrewCount.Clear();

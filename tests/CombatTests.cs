@@ -112,8 +112,7 @@ namespace EFS.Tests
             Run("wait 20");
             Assert.Contains("text (1261,131) YOU & Police LSPD VS Ballas", Screen());
             FillComposition();
-            // A police vehicle whose crew still lives, in it or beside it (a vehicle whose crew
-            // has all died no longer counts when destroyed).
+            // A police vehicle whose crew still lives, in it or beside it.
             Unit allyCar = Units().First(u => u.Kind == "vehicle" && u.Model.StartsWith("police")
                 && LivingPeds().Any(p => Math.Abs(p.X - u.X) < 3 && Math.Abs(p.Y - u.Y) < 3));
             Run("wreck " + allyCar.Handle, "wait 20");
