@@ -251,7 +251,7 @@ namespace EFS
         private bool IsAllied(int facIdx)
         {
             // Alliances apply only in a gang war; in single-faction play nothing is allied.
-            return GangWar && ((facIdx == 0 && Alliance == 1) || (facIdx == 1 && Alliance == 2));
+            return GangWar && ((facIdx == 0 && Alliance == EFAlliance.USvsB) || (facIdx == 1 && Alliance == EFAlliance.BvsUS));
         }
 
         private bool IsAlliedPedHandle(int pedHandle)
@@ -301,8 +301,8 @@ namespace EFS
             // Keys are per matchup and alliance, e.g. "<A>_VS_<B>_ALLY_A", so each gets its own
             // best time and star.
             string key = _faction.Name + "_VS_" + _factionB.Name;
-            if (Alliance == 1) key += "_ALLY_A";
-            else if (Alliance == 2) key += "_ALLY_B";
+            if (Alliance == EFAlliance.USvsB) key += "_ALLY_A";
+            else if (Alliance == EFAlliance.BvsUS) key += "_ALLY_B";
             return key;
         }
 
@@ -600,8 +600,8 @@ namespace EFS
                 string faction = _faction.DisplayName;
                 if (GangWar)
                 {
-                    if (Alliance == 1) faction = "Toi & " + _faction.DisplayName + " VS " + _factionB.DisplayName;
-                    else if (Alliance == 2) faction = "Toi & " + _factionB.DisplayName + " VS " + _faction.DisplayName;
+                    if (Alliance == EFAlliance.USvsB) faction = "Toi & " + _faction.DisplayName + " VS " + _factionB.DisplayName;
+                    else if (Alliance == EFAlliance.BvsUS) faction = "Toi & " + _factionB.DisplayName + " VS " + _faction.DisplayName;
                     else faction = _faction.DisplayName + " VS " + _factionB.DisplayName;
                 }
 
