@@ -977,11 +977,11 @@ namespace EFS
                     if (u.CountByStar == null || star >= u.CountByStar.Length) continue;
                     if (u.SpeedChaseOnly && !_speedChaseActive) continue;
                     if (u.OnFoot && !onFoot) continue;
-                    int basel = EffectiveTarget(f, u.CountByStar[star]); if (basel <= 0) continue;
-                    totalTarget += basel;
+                    int tgt = EffectiveTarget(f, u.CountByStar[star]); if (tgt <= 0) continue;
+                    totalTarget += tgt;
                     // Alive is clamped per preset so a surplus in one preset does not hide a
                     // shortage in another.
-                    totalAlive += Math.Min(basel, CountAlive(f, i));
+                    totalAlive += Math.Min(tgt, CountAlive(f, i));
                 }
             }
         }
@@ -1835,7 +1835,7 @@ namespace EFS
                 if (!SpawnUnitCore(facIdx, presetIdx, taken, false, Vector3.Zero, 0f, out leadPos, out leadHeading)) return -1;
 
                 //  convoy : followers line up behind the lead vehicle
-                float rad = leadHeading * 3.1415927f / 180f;
+                float rad = leadHeading * (float)Math.PI / 180f;
                 // This is the unit vector opposite the lead's facing for a heading in degrees.
                 // Followers sit 10, 20, ... m behind the lead.
                 Vector3 back = new Vector3((float)Math.Sin(rad), -(float)Math.Cos(rad), 0f);
@@ -2228,7 +2228,7 @@ namespace EFS
                     return false;
                 }
 
-                float rad = roadHeading * 3.1415927f / 180f;
+                float rad = roadHeading * (float)Math.PI / 180f;
                 // along is the road direction for the node heading and across is perpendicular to
                 // it. The two vehicles straddle the node 2.6 m to each side.
                 Vector3 along = new Vector3((float)(-Math.Sin(rad)), (float)Math.Cos(rad), 0f);
