@@ -242,78 +242,72 @@ namespace EFS
                 Screen.ShowSubtitle(Loc.F("SUB_ENEMY_FMT", _warFactionList.SelectedItem), 2500);
             };
 
-            NativeListItem<string> campList = new NativeListItem<string>(Loc.T("CAMP"),
+            _campList = new NativeListItem<string>(Loc.T("CAMP"),
                 Loc.T("CAMP_NONE"), Loc.T("CAMP_MAIN"), Loc.T("CAMP_ENEMY"));
-            _campList = campList;
             // Alliance is stored as the camp list index 0..2 (none, main, enemy); out-of-range
             // values from the core are clamped to that range.
-            campList.SelectedIndex = Math.Max(0, Math.Min(2, _core.Alliance));
-            campList.ItemChanged += (s, e) =>
+            _campList.SelectedIndex = Math.Max(0, Math.Min(2, _core.Alliance));
+            _campList.ItemChanged += (s, e) =>
             {
-                _core.SetAlliance(campList.SelectedIndex);
-                _prefs.Alliance = campList.SelectedIndex;
+                _core.SetAlliance(_campList.SelectedIndex);
+                _prefs.Alliance = _campList.SelectedIndex;
                 _prefs.Save();
-                Screen.ShowSubtitle(Loc.F("SUB_CAMP_FMT", campList.SelectedItem), 2500);
+                Screen.ShowSubtitle(Loc.F("SUB_CAMP_FMT", _campList.SelectedItem), 2500);
             };
-            _settings.Add(campList);
+            _settings.Add(_campList);
 
-            NativeListItem<string> startStarList = new NativeListItem<string>(Loc.T("START_STAR"), "1", "2", "3", "4", "5");
-            _startStarList = startStarList;
+            _startStarList = new NativeListItem<string>(Loc.T("START_STAR"), "1", "2", "3", "4", "5");
             // The core stores stars 1..5 and the list is indexed 0..4, so a start star of 3
             // selects index 2; values outside are clamped.
-            startStarList.SelectedIndex = Math.Max(0, Math.Min(4, _core.StartStar - 1));
-            startStarList.ItemChanged += (s, e) =>
+            _startStarList.SelectedIndex = Math.Max(0, Math.Min(4, _core.StartStar - 1));
+            _startStarList.ItemChanged += (s, e) =>
             {
                 // Converts the index back to a star count: index 4 gives StartStar 5.
-                _core.StartStar = startStarList.SelectedIndex + 1;
+                _core.StartStar = _startStarList.SelectedIndex + 1;
                 _prefs.StartStar = _core.StartStar;
                 _prefs.Save();
             };
-            _settings.Add(startStarList);
+            _settings.Add(_startStarList);
 
-            NativeCheckboxItem lockStarToggle = new NativeCheckboxItem(Loc.T("LOCK_STAR"), _core.LockStar);
-            _lockStarToggle = lockStarToggle;
-            lockStarToggle.CheckboxChanged += (s, e) =>
+            _lockStarToggle = new NativeCheckboxItem(Loc.T("LOCK_STAR"), _core.LockStar);
+            _lockStarToggle.CheckboxChanged += (s, e) =>
             {
-                _core.LockStar = lockStarToggle.Checked;
-                _prefs.LockStar = lockStarToggle.Checked;
+                _core.LockStar = _lockStarToggle.Checked;
+                _prefs.LockStar = _lockStarToggle.Checked;
                 _prefs.Save();
-                Screen.ShowSubtitle(lockStarToggle.Checked ? Loc.T("SUB_STAR_LOCKED") : Loc.T("SUB_STAR_UNLOCKED"), 2500);
+                Screen.ShowSubtitle(_lockStarToggle.Checked ? Loc.T("SUB_STAR_LOCKED") : Loc.T("SUB_STAR_UNLOCKED"), 2500);
             };
-            _settings.Add(lockStarToggle);
+            _settings.Add(_lockStarToggle);
 
-            NativeCheckboxItem hudToggle = new NativeCheckboxItem(Loc.T("HUD_STARS"), _hud.Visible);
-            _hudToggle = hudToggle;
-            hudToggle.CheckboxChanged += (s, e) =>
+            _hudToggle = new NativeCheckboxItem(Loc.T("HUD_STARS"), _hud.Visible);
+            _hudToggle.CheckboxChanged += (s, e) =>
             {
-                _hud.Visible = hudToggle.Checked;
-                _prefs.HudVisible = hudToggle.Checked;
+                _hud.Visible = _hudToggle.Checked;
+                _prefs.HudVisible = _hudToggle.Checked;
                 _prefs.Save();
             };
-            _settings.Add(hudToggle);
+            _settings.Add(_hudToggle);
 
-            NativeCheckboxItem dbgToggle = new NativeCheckboxItem(Loc.T("DEBUG_SPAWN"), _core.ShowSpawnDebug);
-            _dbgToggle = dbgToggle;
-            dbgToggle.CheckboxChanged += (s, e) =>
+            _dbgToggle = new NativeCheckboxItem(Loc.T("DEBUG_SPAWN"), _core.ShowSpawnDebug);
+            _dbgToggle.CheckboxChanged += (s, e) =>
             {
-                _core.ShowSpawnDebug = dbgToggle.Checked;
-                _prefs.Debug = dbgToggle.Checked;
+                _core.ShowSpawnDebug = _dbgToggle.Checked;
+                _prefs.Debug = _dbgToggle.Checked;
                 _prefs.Save();
             };
-            _settings.Add(dbgToggle);
+            _settings.Add(_dbgToggle);
 
-            NativeCheckboxItem unlockAllToggle = new NativeCheckboxItem(Loc.T("UNLOCK_ALL"), _core.UnlockAllFactions);
-            _unlockAllToggle = unlockAllToggle;
-            unlockAllToggle.CheckboxChanged += (s, e) =>
+            _unlockAllToggle = new NativeCheckboxItem(Loc.T("UNLOCK_ALL"), _core.UnlockAllFactions);
+            _unlockAllToggle.CheckboxChanged += (s, e) =>
             {
-                _core.UnlockAllFactions = unlockAllToggle.Checked;
-                _prefs.UnlockAll = unlockAllToggle.Checked;
+                _core.UnlockAllFactions = _unlockAllToggle.Checked;
+                _prefs.UnlockAll = _unlockAllToggle.Checked;
                 _prefs.Save();
                 // Changing the unlock rule changes which factions may be listed, so both lists are
                 // rebuilt at once.
                 RefreshFactionLists();
             };
-            _settings.Add(unlockAllToggle);
+            _settings.Add(_unlockAllToggle);
 
             _backSettings = new NativeItem(Loc.T("BACK"));
             _backSettings.Activated += (s, e) => { _settings.Visible = false; _main.Visible = true; };
