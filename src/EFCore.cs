@@ -851,8 +851,7 @@ namespace EFS
             ClearSearchArea();
             try
             {
-                float r = SearchRadius;
-                _searchAreaBlip = World.CreateBlip(center, r);
+                _searchAreaBlip = World.CreateBlip(center, SearchRadius);
                 if (_searchAreaBlip != null)
                 {
                     Function.Call(Hash.SET_BLIP_COLOUR, _searchAreaBlip.Handle, 5);

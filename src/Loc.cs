@@ -54,7 +54,7 @@ namespace EFS
         public static readonly string[] LanguageNames = { "English", "Francais", "Espanol", "Deutsch" };
 
         // T(key) → ["EN","FR","ES","DE"]  (English included as a fallback)
-        private static readonly Dictionary<string, string[]> _t = new Dictionary<string, string[]> {
+        private static readonly Dictionary<string, string[]> Texts = new Dictionary<string, string[]> {
 { "SUB_MAIN", new[]{"Faction Wanted Survival","Faction Wanted Survival","Faction Wanted Survival","Faction Wanted Survival"} },
 { "SUB_OPTIONS", new[]{"Options","Options","Opciones","Optionen"} },
 { "SUB_STATS", new[]{"Your performance","Vos performances","Tu rendimiento","Deine Leistung"} },
@@ -169,7 +169,7 @@ namespace EFS
         public static string T(string key)
         {
             string[] v;
-            if (_t.TryGetValue(key, out v))
+            if (Texts.TryGetValue(key, out v))
             {
                 // The enum value is used directly as the column index, so the order of the
                 // Language members must match the column order English, French, Spanish, German in
